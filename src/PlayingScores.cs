@@ -98,7 +98,7 @@ public class PlayingScores : MonoBehaviour
         {
             print(Variable.gameMode);
             string formula = Variable.localLanguage.localGameOver;
-            if (Variable.gameMode != gameMode.Unlimited)
+            if (Variable.gameMode != UIControlGameMode.GameMode.gmInfinity)
             {
                 if (PlayGameMode.mainPlayGameMode.remainedSecond <= 0)
                 {

@@ -178,10 +178,10 @@ namespace UnityEngine
                     // The header was written as raw chars with no length prefix, so it is skipped
                     // by tag.Length. The sub-category string that follows is read and discarded.
                     bin.ReadChars(tag.Length); bin.ReadString();
-                    Variable.gameMode = (UIControlGameMode.GameMode)bin.ReadInt32(); //Read game mode [Black mode].
-                    // The remaining-seconds value exists only for modes other than Black, matching
+                    Variable.gameMode = (UIControlGameMode.GameMode)bin.ReadInt32(); //Read game mode [Infinity mode].
+                    // The remaining-seconds value exists only for modes other than Infinity, matching
                     // the write side.
-                    if (Variable.gameMode != UIControlGameMode.GameMode.Black)
+                    if (Variable.gameMode != UIControlGameMode.GameMode.gmInfinity)
                         PlayGameMode.mainPlayGameMode.SetGameModeParam(Variable.gameMode, bin.ReadInt32());
 
                     player.name = bin.ReadString();
@@ -287,7 +287,7 @@ namespace UnityEngine
                 bin.Write(tag.ToCharArray()); //Write header save file.
                 bin.Write("LEVELS"); //Sub Category.
                 bin.Write((int)Variable.gameMode);
-                if (Variable.gameMode != UIControlGameMode.GameMode.Black)
+                if (Variable.gameMode != UIControlGameMode.GameMode.gmInfinity)
                     bin.Write(PlayGameMode.mainPlayGameMode.remainedSecond);
                 // Stores the OS user name, not player.name.
                 bin.Write(Environment.UserName); //Player name.
@@ -357,6 +357,11 @@ namespace UnityEngine
                 bin.Close();
             }
         }
+    }
+
+    public static class MessBoxBttns
+    {
+        public const int OK = 0x00000000; //MB_OK
     }
 
     public static class InternalFunction
@@ -478,7 +483,7 @@ namespace UnityEngine
             return temp_rect;
         }
 
-        public static Sprite Texture2DToSprite(Texture2D texture)
+        public static Sprite Texture2DToSprite(this Texture2D texture)
         {
             // Covers the whole texture, with the pivot at its centre.
             return Sprite.Create(texture, SetRect(0f, 0f, texture.width, texture.height), Vector2.one / 2f);
