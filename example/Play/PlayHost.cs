@@ -32,7 +32,8 @@ namespace Play
             EngineHost.RegisterScene("Load", Scenes.BuildLoad);
             EngineHost.RegisterScene("Levels", Scenes.BuildLevels);
             EngineHost.Boot(typeof(Item).Assembly, "MainMenu");
-            Frames(FrameStep);
+            Frames(2f); // the main menu opens
+
         }
 
         public static void Frames(float seconds)
@@ -183,7 +184,8 @@ namespace Play
             if (o.GetComponent<Button>()) return "button " + o.name + caption + (o.GetComponent<Button>().interactable ? "" : " (off)");
             if (o.GetComponent<Toggle>()) return "toggle " + o.name + caption + " = " + o.GetComponent<Toggle>().isOn;
             if (o.GetComponent<Slider>()) return "slider " + o.name + " = " + o.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture);
-            if (o.GetComponent<InputField>()) return "input " + o.name + " = \"" + o.GetComponent<InputField>().text + "\"";
+            InputField input = o.GetComponent<InputField>();
+            if (input) return "input " + o.name + " = \"" + input.text + "\"" + (input.text == "" && label ? " (" + label.text + ")" : "");
             Dropdown dropdown = o.GetComponent<Dropdown>();
             if (dropdown)
                 return "dropdown " + o.name + " = " + dropdown.value + " [" + string.Join(", ", dropdown.options.Select(d => d.text)) + "]";

@@ -275,7 +275,7 @@ namespace Play
             gameMode.contentSelectType = difficulty;
             gameMode.toggles = group;
             gameMode.playButton = Btn("PlayGame", mode.transform, 0, -60, null);
-            loc.MainDifficultPlay = Caption(gameMode.playButton);
+            loc.MainDifficultPlay = Label("ModeTitle", mode.transform, "", 0, 130);
             loc.MainDifficultBack = Caption(Btn("Back", mode.transform, 0, -100, () => mode.ShowWindow(play)));
 
             BuildOptions(options, main, loc);

@@ -359,7 +359,7 @@ namespace UnityEngine
             }
 
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed && mb.enabledSent && !mb.started) { mb.started = true; Call(mb, "Start"); }
+                if (!mb.destroyed && mb.enabledSent && !mb.started && !pendingDestroy.Contains(mb)) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.enabledSent && mb.started) Call(mb, "Update");
             foreach (Coroutine co in coroutines.ToArray())

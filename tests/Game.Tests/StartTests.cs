@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartUpReadsLanguagesScriptsStylesPlaylistsAndTheGuide()
+    {
+        Game.Load("MainMenu");
+
+        Assert.Equal(2, Variable.languages.Length);
+        Assert.Equal("English", Variable.localLanguage.LocalizationName);
+        Item mine = Resources.Load<GameObject>("Prefabs/Mine").GetComponent<Item>();
+        Assert.Equal(1.5f, mine.speed);
+        Assert.Equal(60, mine.ammount);
+        Button play = Game.Get<Button>("Play");
+        Assert.NotNull(play.GetComponent<Variable.QuitApplication.ButtonAnimateControl>());
+        Assert.Equal(new Color(0.75f, 0.9f, 1f, 1f), play.colors.highlightedColor);
+        Assert.NotNull(play.image.sprite);
+        Assert.Equal(new[] { "MENU_0", "MENU_1" }, System.Array.ConvertAll(MusicPlayer.music_menus, c => c.name));
+        Assert.Equal(2, MusicPlayer.music_games.Length);
+        Assert.Equal(2, UIControlIntroductionItems.Instructions.Length);
+        Assert.Equal("English", UIControlIntroductionItems.currentInstruction.LanguageTag);
+    }
+}
