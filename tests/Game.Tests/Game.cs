@@ -35,6 +35,16 @@ public static class Game
     }
 
     /// <summary>
+    /// What the game printed while the action ran.
+    /// </summary>
+    public static string Printed(Action action)
+    {
+        output.GetStringBuilder().Clear();
+        action();
+        return output.ToString();
+    }
+
+    /// <summary>
     /// Loads a scene (through the loading screen for "Levels" when a mode is given) and lets it open.
     /// </summary>
     public static void Load(string scene)
