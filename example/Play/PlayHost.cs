@@ -25,7 +25,7 @@ namespace Play
         {
             string programFolder = AppContext.BaseDirectory.TrimEnd('/');
             if (profileFolder == null)
-                profileFolder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + "/.config/unity3d/Play";
+                profileFolder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify) + "/.config/unity3d/Play";
             EngineHost.SetApplication(programFolder + "/Play_Data", profileFolder, "1.0");
             EngineHost.BuildAssets(Scenes.BuildPrefabs);
             EngineHost.RegisterScene("MainMenu", Scenes.BuildMainMenu);
@@ -157,8 +157,12 @@ namespace Play
             }
             foreach (KeyCode key in keys) EngineHost.PressKey(key);
             Frames(seconds);
-            foreach (KeyCode key in keys) EngineHost.ReleaseKey(key);
-            Frames(FrameStep);
+            // Released last key first, a frame apart, as fingers leave a combination (Ctrl+C: C, then Ctrl).
+            foreach (KeyCode key in keys.Reverse())
+            {
+                EngineHost.ReleaseKey(key);
+                Frames(FrameStep);
+            }
         }
 
         /// <summary>
