@@ -60,6 +60,7 @@ public class RuleTests
         {
             File.Delete(GameSave.fileSave);
             GameSave.fileSave = saved;
+            PlayGameMode.changeTime = false; // the loaded time was meant for the next PlayGameMode.Start
         }
     }
 
