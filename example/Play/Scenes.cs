@@ -390,7 +390,6 @@ namespace Play
             scores.particles = Prefabs("Spark");
             scores.m_textFont = new Font();
             Obj("HintInfo", gui);
-            PlayGameMode timer = null;
             Text time = Label("Timer", gui, "", 640, 690);
             Text shotHint = Label("ScreenShotHint", gui, "", 640, 60);
             loc.GameScreenShotSave = shotHint;
@@ -460,7 +459,7 @@ namespace Play
             generator.healthPrefabs = Prefabs("Health");
             generator.bonusPrefabs = Prefabs("BonusBomb", "BonusMagnet", "BonusSpeeding", "BonusIncrease", "BonusDisableSkull", "Collector");
             generator.killAsteroidSpawnTime = 4;
-            timer = Add<PlayGameMode>("PlayGameMode", null);
+            PlayGameMode timer = Add<PlayGameMode>("PlayGameMode", null);
             timer.outTime = time;
             timer.clipTimePick = Clip("TimePick");
 
