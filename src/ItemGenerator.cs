@@ -118,7 +118,7 @@ public class ItemGenerator : MonoBehaviour
     {
         // Pausing does not shift the timers, so any interval that ran out during the pause fires
         // on the first frame after it.
-        if (Pause.pause || Variable.scoreMode)
+        if (Pause.pause || Variable.scoreMode || !generate)
             return;
 
         if (Time.time > lastTime + diamondSpawnTime)

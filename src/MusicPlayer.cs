@@ -101,6 +101,7 @@ public class MusicPlayer : MonoBehaviour
         {
             InternalFunction.ShowMessage("EXCEPION: File composition not found!\nFile:" + playList, "ERROR", 16);
             Application.Quit();
+            return;
         }
 
         GARLALORFormat loaderSong = new GARLALORFormat(playList);

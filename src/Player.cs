@@ -263,9 +263,10 @@ public class Player : MonoBehaviour {
 
 		public void OnPointerEnter(PointerEventData eventData) {
 
-			// Sliding a pointer onto a button acts as a press, so a drag across buttons switches
-			// direction.
-			OnPointerDown(null);
+			// Sliding a pressed pointer onto a button acts as a press, so a drag across buttons
+			// switches direction; a bare hover does not.
+			if (Input.GetMouseButton(0))
+				OnPointerDown(null);
 
 		}
 	}

@@ -192,7 +192,7 @@ public class Scores : MonoBehaviour
 
             MainScoreData += "--User Scores--\n";
 
-            content.sizeDelta += Vector2.up * (16.7f);// content thing
+            content.sizeDelta += Vector2.up * (16.7f) + saveContentHeight;// content thing, with the lines past the 13th
 
             // Everything before this offset is the reference list plus the header, and ResetScores
             // cuts back to it.

@@ -64,8 +64,8 @@ namespace UnityEngine
 
         public static void PointerEnter(GameObject target) { Pointer<IPointerEnterHandler>(target, (h, e) => h.OnPointerEnter(e)); }
         public static void PointerExit(GameObject target) { Pointer<IPointerExitHandler>(target, (h, e) => h.OnPointerExit(e)); }
-        public static void PointerDown(GameObject target) { Pointer<IPointerDownHandler>(target, (h, e) => h.OnPointerDown(e)); }
-        public static void PointerUp(GameObject target) { Pointer<IPointerUpHandler>(target, (h, e) => h.OnPointerUp(e)); }
+        public static void PointerDown(GameObject target) { Input.pressed = true; Pointer<IPointerDownHandler>(target, (h, e) => h.OnPointerDown(e)); }
+        public static void PointerUp(GameObject target) { Input.pressed = false; Pointer<IPointerUpHandler>(target, (h, e) => h.OnPointerUp(e)); }
 
         static void Pointer<T>(GameObject target, Action<T, PointerEventData> send)
         {

@@ -26,6 +26,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return upNow.Contains(key); }
         public static Vector3 mousePosition { get; internal set; }
+        internal static bool pressed;
+        public static bool GetMouseButton(int button) { return button == 0 && pressed; }
         internal static void BeginFrame() { upNow.UnionWith(upNext); upNext.Clear(); }
         internal static void EndFrame() { upNow.Clear(); }
     }

@@ -144,6 +144,11 @@ public class JobTestsA
         Assert.Equal(infinity, Game.Text("Timer"));
         Game.Run("wait 3");
         Assert.Equal(infinity, Game.Text("Timer"));
+        // Stopped with the round still running, the generator spawns nothing more.
+        Item[] present = UnityEngine.Object.FindObjectsOfType<Item>();
+        ItemGenerator.mainItemGenerator.StopGenerate();
+        Game.Run("wait 2");
+        Assert.All(UnityEngine.Object.FindObjectsOfType<Item>(), item => Assert.Contains(item, present));
 
         // Hard gives 60 s; the craft is kept alive meanwhile so that the time, not the health, ends the round.
         Game.NewGame("Hard");
@@ -186,6 +191,9 @@ public class JobTestsA
         // that nothing else reaches the craft during the table below).
         PlayerScores s = PlayerScores.mainPlayerScores;
         Localizations.Localization lang = Variable.localLanguage;
+        GameObject wall = new GameObject("Wall"); // in range, not an item: it stays
+        wall.AddComponent<CircleCollider2D>();
+        wall.transform.position = new Vector3(3, 1, 0);
         Item farMine = Game.Spawn("Mine", new Vector3(-5, 1, 0));
         Game.Spawn("DiamondBlue", new Vector3(5, 1, 0));
         float blueBefore = s.collectBlue, healthBefore = s.healthPoint;
@@ -193,6 +201,7 @@ public class JobTestsA
         Assert.Equal(lang.localGameBonusBomb + " 1с.", LastInfo());
         Assert.True(s.collectBlue >= blueBefore + 3);
         Assert.True(farMine == null);
+        Assert.True(wall != null);
         Assert.Equal(healthBefore, s.healthPoint);
 
         PickUp("Health", "Health", "Health", "Health");

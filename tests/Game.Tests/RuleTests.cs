@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
@@ -81,6 +82,36 @@ public class RuleTests
             doc.Load(profile + "/Devscores.xml");
             Assert.Equal(12, doc["DevelopmentScores"].ChildNodes.Count);
             Assert.Equal("500", doc["DevelopmentScores"].FirstChild.InnerText);
+        }
+    }
+
+    [Fact]
+    public void ReferenceScoresPastTheThirteenthGrowTheBoard()
+    {
+        string file = Path.Combine(Game.Profile, "Devscores.xml");
+        Func<float> freshStart = () =>
+        {
+            typeof(Scores).GetField("devScores", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(Scores).GetField("DevScoresFile", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "Devscores.xml");
+            Scores.saveContentHeight = new Vector2();
+            Variable.scoreMode = false;
+            Game.Load("MainMenu");
+            Game.Run("click Scores", "wait 2");
+            return Scores.saveHeight;
+        };
+        File.Delete(file);
+        float twelve = freshStart();
+        File.WriteAllText(file, "<DevelopmentScores>" + string.Concat("ABCDEFGHIJKLMNOP".Select(c => "<" + c + ">5</" + c + ">")) + "</DevelopmentScores>");
+        try
+        {
+            float sixteen = freshStart();
+            Assert.Contains("<color=#00ffffff>P: </color>", Scores.MainScoreData);
+            Assert.Equal(twelve + 3 * 15.7f, sixteen, 2);
+        }
+        finally
+        {
+            File.Delete(file);
+            freshStart();
         }
     }
 
