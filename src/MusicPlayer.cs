@@ -114,6 +114,7 @@ public class MusicPlayer : MonoBehaviour
         for (int i = 0; i < values.Length; i++)
         {
             WWW temp_www = new WWW(get_path + values[i]);
+            while (!temp_www.isDone) { }
             UpLoadData(temp_www);
             (music_menus[i] = temp_www.GetAudioClip(false, true)).name = "MENU_" + i;
             temp_www.Dispose();
@@ -126,6 +127,7 @@ public class MusicPlayer : MonoBehaviour
         for (int i = 0; i < values.Length; i++)
         {
             WWW temp_www = new WWW(get_path + values[i]);
+            while (!temp_www.isDone) { }
             UpLoadData(temp_www);
             (music_games[i] = temp_www.GetAudioClip()).name = "GAME_" + i;
             temp_www.Dispose();

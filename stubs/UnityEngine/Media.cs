@@ -4,6 +4,8 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -123,17 +125,22 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos) { return new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0)), Vector3.forward); }
     }
 
-    // Reads file:// URLs from disk at once (isDone from the start).
+    // Reads file:// URLs from disk on a worker thread, as Unity downloads: until isDone (and after
+    // Dispose) the data is empty.
     public sealed class WWW : IDisposable
     {
         readonly string path;
-        byte[] data;
+        readonly Task<byte[]> load;
+        bool disposed;
+        byte[] data { get { return !disposed && load.IsCompleted ? load.Result : new byte[0]; } }
 
         public WWW(string url)
         {
             path = url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? "/" + url.Substring(5).TrimStart('/') : url;
-            data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+            load = Task.Run(() => { Thread.Sleep(1); return File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]; });
         }
+
+        public bool isDone { get { return load.IsCompleted; } }
 
         public byte[] bytes { get { return data; } }
         public int size { get { return data.Length; } }
@@ -167,6 +174,6 @@ namespace UnityEngine
             return new AudioClip(Path.GetFileNameWithoutExtension(path), byteRate > 0 ? (float)dataSize / byteRate : 0);
         }
 
-        public void Dispose() { data = new byte[0]; }
+        public void Dispose() { disposed = true; }
     }
 }
