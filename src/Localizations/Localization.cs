@@ -155,12 +155,12 @@ namespace Localizations
 			if (localizationSection == null)
 				throw new ArgumentNullException("Error! Localization section not found.");
 
-			// XmlNode.Value is null for element nodes, so only text or CDATA children of Entry put
-			// a string into this list.
+			// One text for each child of Entry, in file order; InnerText, as GetXmlValue reads it,
+			// since XmlNode.Value is null for element nodes.
 			localAllList = new string[localizationSection.ChildNodes.Count];
 
 			for (int i = 0; i < localAllList.Length; i++)
-				localAllList[i] = localizationSection.ChildNodes[i].Value;
+				localAllList[i] = localizationSection.ChildNodes[i].InnerText;
 
 
 			localMainMenu = GetXmlValue(localizationSection, "mainmenu");

@@ -11,6 +11,7 @@ public class StartTests
 
         Assert.Equal(2, Variable.languages.Length);
         Assert.Equal("English", Variable.localLanguage.LocalizationName);
+        Assert.Equal(new[] { "Main menu", "Play" }, Variable.localLanguage.localAllList[..2]);
         Item mine = Resources.Load<GameObject>("Prefabs/Mine").GetComponent<Item>();
         Assert.Equal(1.5f, mine.speed);
         Assert.Equal(60, mine.ammount);
