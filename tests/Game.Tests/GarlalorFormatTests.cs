@@ -20,5 +20,13 @@ public class GarlalorFormatTests
         Assert.Equal(new[] { "lastone.wav" }, format["GAME"]);
         Assert.False(format.HasTag("menu"));
         Assert.Throws<GARLALORFormat.FBIFormatKeyNotFoundException>(() => format["NOPE"]);
+
+        // A tag line may hold the name alone; a value equal to the last line does not close its tag
+        format = Read("#MENU\nlast.wav\nb.wav\n#GAME\nlast.wav");
+        Assert.Equal(new[] { "last.wav", "b.wav" }, format["MENU"]);
+        Assert.Equal(new[] { "last.wav" }, format["GAME"]);
+        // The last tag is kept when a comment, a blank or a tag-only line ends the file
+        Assert.Equal(new[] { "a.wav" }, Read("#GAME\na.wav\n! end\n\n")["GAME"]);
+        Assert.Empty(Read("#GAME\na.wav\n#END")["END"]);
     }
 }
