@@ -164,6 +164,8 @@ namespace UnityEngine
 					if (val == true) {
 						style.isSprite = true;
 						WWW www = new WWW ("file://"+ Variable.GameTexturesFolder +"/" + style.spriteFile);
+						// WWW loads in the background, and its texture is a dummy until it is done.
+						while (!www.isDone) {}
 						style.sprite = www.texture;
 						style.sprite.Apply ();
 						// Dispose

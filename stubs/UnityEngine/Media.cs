@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -123,26 +124,32 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos) { return new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0)), Vector3.forward); }
     }
 
-    // Reads file:// URLs from disk at once (isDone from the start).
+    // Reads file:// URLs from disk on a worker thread, as Unity's download runs in the background:
+    // isDone turns true once the file is in. bytes, size and the audio clip wait for it.
     public sealed class WWW : IDisposable
     {
         readonly string path;
-        byte[] data;
+        readonly Task<byte[]> load;
+        bool disposed;
 
         public WWW(string url)
         {
             path = url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? "/" + url.Substring(5).TrimStart('/') : url;
-            data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+            load = Task.Run(() => File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
         }
 
+        public bool isDone { get { return load.IsCompleted; } }
+        byte[] data { get { return disposed ? new byte[0] : load.Result; } }
         public byte[] bytes { get { return data; } }
         public int size { get { return data.Length; } }
 
-        // Sized from the PNG header; anything else gives Unity's 8x8 "missing" texture.
+        // Sized from the PNG header; anything else gives Unity's 8x8 "missing" texture, and so does
+        // a read before isDone (Unity's dummy image).
         public Texture2D texture
         {
             get
             {
+                if (!isDone) return new Texture2D(8, 8);
                 bool png = data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
                 return new Texture2D(png ? BE(16) : 8, png ? BE(20) : 8) { name = Path.GetFileNameWithoutExtension(path) };
             }
@@ -167,6 +174,6 @@ namespace UnityEngine
             return new AudioClip(Path.GetFileNameWithoutExtension(path), byteRate > 0 ? (float)dataSize / byteRate : 0);
         }
 
-        public void Dispose() { data = new byte[0]; }
+        public void Dispose() { disposed = true; }
     }
 }

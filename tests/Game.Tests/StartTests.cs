@@ -19,6 +19,7 @@ public class StartTests
         Assert.NotNull(play.GetComponent<Variable.QuitApplication.ButtonAnimateControl>());
         Assert.Equal(new Color(0.75f, 0.9f, 1f, 1f), play.colors.highlightedColor);
         Assert.NotNull(play.image.sprite);
+        Assert.Equal(64, Variable.styleSelect.GetStyles[0].sprite.width); // Data/Textures/button.png
         Assert.Equal(new[] { "MENU_0", "MENU_1" }, System.Array.ConvertAll(MusicPlayer.music_menus, c => c.name));
         Assert.Equal(2, MusicPlayer.music_games.Length);
         Assert.Equal(2, UIControlIntroductionItems.Instructions.Length);
