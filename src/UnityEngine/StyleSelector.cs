@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace UnityEngine
@@ -212,33 +213,33 @@ namespace UnityEngine
 				XmlElement paramsElem = node ["Params"];
 				XmlElement param = paramsElem ["Normal"];
 				Color normalValue = style.normal;
-				// Written with the current culture's number format, and GetAttributeColor parses
-				// with it too. The file's decimal separator therefore follows the machine locale.
-				param.SetAttribute ("r", normalValue.r.ToString ());
-				param.SetAttribute ("g", normalValue.g.ToString ());
-				param.SetAttribute ("b", normalValue.b.ToString ());
-				param.SetAttribute ("a", normalValue.a.ToString ());
+				// Written with the invariant number format ('.' decimals), as GetAttributeColor reads
+				// it, whatever the machine's locale.
+				param.SetAttribute ("r", normalValue.r.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("g", normalValue.g.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("b", normalValue.b.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("a", normalValue.a.ToString (CultureInfo.InvariantCulture));
 
 				param = paramsElem ["Hover"];
 				Color hoverValue = style.hover;
-				param.SetAttribute ("r", hoverValue.r.ToString ());
-				param.SetAttribute ("g", hoverValue.g.ToString ());
-				param.SetAttribute ("b", hoverValue.b.ToString ());
-				param.SetAttribute ("a", hoverValue.a.ToString ());
+				param.SetAttribute ("r", hoverValue.r.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("g", hoverValue.g.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("b", hoverValue.b.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("a", hoverValue.a.ToString (CultureInfo.InvariantCulture));
 
 				param = paramsElem ["Press"];
 				Color pressValue = style.press;
-				param.SetAttribute ("r", pressValue.r.ToString ());
-				param.SetAttribute ("g", pressValue.g.ToString ());
-				param.SetAttribute ("b", pressValue.b.ToString ());
-				param.SetAttribute ("a", pressValue.a.ToString ());
+				param.SetAttribute ("r", pressValue.r.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("g", pressValue.g.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("b", pressValue.b.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("a", pressValue.a.ToString (CultureInfo.InvariantCulture));
 
 				param = paramsElem ["Disable"];
 				Color disableValue = style.disable;
-				param.SetAttribute ("r", disableValue.r.ToString ());
-				param.SetAttribute ("g", disableValue.g.ToString ());
-				param.SetAttribute ("b", disableValue.b.ToString ());
-				param.SetAttribute ("a", disableValue.a.ToString ());
+				param.SetAttribute ("r", disableValue.r.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("g", disableValue.g.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("b", disableValue.b.ToString (CultureInfo.InvariantCulture));
+				param.SetAttribute ("a", disableValue.a.ToString (CultureInfo.InvariantCulture));
 			}
 
 			// Saves the whole document, including any sprite file names changed through
@@ -257,10 +258,10 @@ namespace UnityEngine
 			float g = 0f;
 			float b = 0f;
 
-			a = System.Convert.ToSingle ( param.GetAttribute ("a"));
-			r = System.Convert.ToSingle ( param.GetAttribute ("r"));
-			g = System.Convert.ToSingle ( param.GetAttribute ("g"));
-			b = System.Convert.ToSingle ( param.GetAttribute ("b"));
+			a = System.Convert.ToSingle ( param.GetAttribute ("a"), CultureInfo.InvariantCulture);
+			r = System.Convert.ToSingle ( param.GetAttribute ("r"), CultureInfo.InvariantCulture);
+			g = System.Convert.ToSingle ( param.GetAttribute ("g"), CultureInfo.InvariantCulture);
+			b = System.Convert.ToSingle ( param.GetAttribute ("b"), CultureInfo.InvariantCulture);
 
 			return new Color (r, g, b, a);
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -339,9 +340,12 @@ public class JobTestsB
 
         string styles = AppContext.BaseDirectory + "Data/Default/Styles.dat";
         string saved = File.ReadAllText(styles);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU"); // comma decimals; the file has dots
         try
         {
             StyleSelector selector = new StyleSelector();
+            Assert.Equal(new Color(0.75f, 0.9f, 1f, 1f), selector.GetStyles[0].hover);
             StyleSelector.Style style = selector.GetStyles[1];
             Color hover = new Color(0.25f, 0.5f, 0.125f, 0.75f);
             style.hover = hover;
@@ -354,6 +358,7 @@ public class JobTestsB
         finally
         {
             File.WriteAllText(styles, saved);
+            CultureInfo.CurrentCulture = culture;
         }
     }
 }
