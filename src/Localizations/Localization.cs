@@ -134,7 +134,7 @@ namespace Localizations
 
 			// GetAttribute gives an empty string when the attribute is absent, and that fails to
 			// parse and throws here.
-			float localizationVersion = Convert.ToSingle(element.GetAttribute("version").Replace('.', ','));
+			float localizationVersion = Convert.ToSingle(element.GetAttribute("version"), System.Globalization.CultureInfo.InvariantCulture);
 			// Expected layout: Language(version) holds Localization(name, author, url, tag) and a
 			// sibling Entry with one child element per text key.
 			element = (XmlElement)element["Localization"];

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,5 +26,22 @@ public class StartTests
         Assert.Equal(2, MusicPlayer.music_games.Length);
         Assert.Equal(2, UIControlIntroductionItems.Instructions.Length);
         Assert.Equal("English", UIControlIntroductionItems.currentInstruction.LanguageTag);
+
+        // The same files start the game where numbers read "1,5" (Russian) or "1’000.5" (Swiss)
+        string locale = Environment.GetEnvironmentVariable("LC_ALL");
+        try
+        {
+            foreach (string other in new[] { "ru_RU.UTF-8", "de_CH.UTF-8" })
+            {
+                Environment.SetEnvironmentVariable("LC_ALL", other);
+                string output = Game.RunPlay(Directory.CreateTempSubdirectory().FullName, "show", "quit");
+                Assert.Contains("button Play \"Play\"", output);
+                Assert.DoesNotContain("Exception", output);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LC_ALL", locale);
+        }
     }
 }

@@ -556,7 +556,7 @@ namespace UnityEngine
         /// </summary>
         public static T ConvertValue<T>(object source, Type convert) //Convert value for setup
         {
-            return (T)Convert.ChangeType(source, convert);
+            return (T)Convert.ChangeType(source, convert, System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
     }
