@@ -213,6 +213,11 @@ namespace UnityEngine
 			object sender, 
 			System.ComponentModel.AsyncCompletedEventArgs e) 
 			{
+				client.Dispose();
+				// A failed or cancelled download sets no flag, so the editor tries it again.
+				if (e.Error != null || e.Cancelled)
+					return;
+
 				Debug.Log("Download complete:IP " );
 
 				// The flag lives in "section_value" and reaches disk only when SaveConfigData runs
