@@ -134,7 +134,7 @@ namespace Localizations
 
 			// GetAttribute gives an empty string when the attribute is absent, and that fails to
 			// parse and throws here.
-			float localizationVersion = Convert.ToSingle(element.GetAttribute("version").Replace('.', ','));
+			float localizationVersion = Convert.ToSingle(element.GetAttribute("version"), System.Globalization.CultureInfo.InvariantCulture);
 			// Expected layout: Language(version) holds Localization(name, author, url, tag) and a
 			// sibling Entry with one child element per text key.
 			element = (XmlElement)element["Localization"];
@@ -155,12 +155,12 @@ namespace Localizations
 			if (localizationSection == null)
 				throw new ArgumentNullException("Error! Localization section not found.");
 
-			// XmlNode.Value is null for element nodes, so only text or CDATA children of Entry put
-			// a string into this list.
+			// One text for each child of Entry, in file order; InnerText, as GetXmlValue reads it,
+			// since XmlNode.Value is null for element nodes.
 			localAllList = new string[localizationSection.ChildNodes.Count];
 
 			for (int i = 0; i < localAllList.Length; i++)
-				localAllList[i] = localizationSection.ChildNodes[i].Value;
+				localAllList[i] = localizationSection.ChildNodes[i].InnerText;
 
 
 			localMainMenu = GetXmlValue(localizationSection, "mainmenu");

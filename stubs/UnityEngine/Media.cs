@@ -145,7 +145,7 @@ namespace UnityEngine
         public byte[] bytes { get { return data; } }
         public int size { get { return data.Length; } }
 
-        // Sized from the PNG header; anything else gives Unity's 8x8 "missing" texture.
+        // Sized from the PNG header; anything else (as before isDone) gives Unity's 8x8 "missing" texture.
         public Texture2D texture
         {
             get

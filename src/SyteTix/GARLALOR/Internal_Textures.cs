@@ -75,7 +75,8 @@ namespace SyteTix.GARLALOR
                     switch (canTag)
                     {
                         case 0: //Name Tag.
-                            if (fChar == '|') continue;
+                            // The end of the line ends the tag name too; values start on the next line.
+                            if (fChar == '|') { canTag = 1; continue; }
                             if (fChar != '#')
                             {
                                 // A space or bracket ends the tag name. results then skips the
@@ -96,8 +97,8 @@ namespace SyteTix.GARLALOR
                                 listStrings.Add(stringTag);
 
                                 // The last tag has no following '#' to close it, so it is stored
-                                // when the last line is reached.
-                                if (!end && fileString[fileString.Length - 1] == _string)
+                                // when the last line itself (not an earlier line of the same text) is reached.
+                                if (!end && ReferenceEquals(fileString[fileString.Length - 1], _string))
                                 {
                                     end = true; //Last Line
                                     canTag = 0;
@@ -115,6 +116,10 @@ namespace SyteTix.GARLALOR
                     }
                 }
             }
+
+            // A file that ends on a blank, comment or tag-only line stores its last tag here.
+            if (!string.IsNullOrEmpty(fTag))
+                data.Add(new GARLALORData { tag = fTag, Strings = listStrings.ToArray() });
         }
 
         /// <summary>
@@ -567,7 +572,7 @@ namespace UnityEngine
         /// </summary>
         public static T ConvertValue<T>(object source, Type convert) //Convert value for setup
         {
-            return (T)Convert.ChangeType(source, convert);
+            return (T)Convert.ChangeType(source, convert, System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
     }
