@@ -144,9 +144,9 @@ public class UIControl : MonoBehaviour {
 		{
 			rect.localScale = Vector3.Lerp(rect.localScale, startSize, Time.deltaTime * 10);
 
-			// Alpha grows 0.1 per frame, so the fade takes about ten frames whatever the frame
-			// rate.
-			clr.a += 0.1f;
+			// Alpha grows 0.1 per frame up to the designed alpha, so the fade takes at most ten
+			// frames whatever the frame rate.
+			clr.a = Mathf.Min(clr.a + 0.1f, startColor.a);
 			mainMenu.color = clr;
 		}
 		else if (Time.time > lastTime + showControlInTime && index < transform.childCount)

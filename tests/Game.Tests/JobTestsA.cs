@@ -100,6 +100,7 @@ public class JobTestsA
 
         Game.Run("click Options", "wait 2");
         Assert.NotNull(Game.Find("OptionsWindow"));
+        Assert.Equal(1f, Game.Get<Image>("OptionsWindow").color.a, 3); // faded in to its designed alpha, no further
         Assert.Null(Game.Find("MainWindow"));
         Game.Run("click OptionsWindow/Back");
         for (int i = 0; i < 60 && Game.Find("Play") == null; i++) Game.Run("wait 0.1");
