@@ -71,6 +71,8 @@ public class UIControlGameMode : MonoBehaviour
 	{
 		// Syncs selectMode with the toggle group before the resize starts.
 		LateUpdate();
+		// A resize still running stops; the new one goes on from the sizes it left.
+		StopAllCoroutines();
 		StartCoroutine(ChangeSizeAndControl(infinity));
 	}
 
@@ -125,6 +127,8 @@ public class UIControlGameMode : MonoBehaviour
 	{
 		if (active != lastActive)
 		{
+			// lastActive starts false, so an initial call with the toggle off changes nothing.
+			lastActive = active;
 			if (active)
 			{
 				toggles.gameObject.SetActive(false);
@@ -188,8 +192,6 @@ public class UIControlGameMode : MonoBehaviour
 				}
 				toggles.gameObject.SetActive(true);
 			}
-			// lastActive starts false, so an initial call with the toggle off changes nothing.
-			lastActive = active;
 		}
 		yield return null;
 	}

@@ -314,6 +314,11 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in coroutines) if (co.owner == owner) co.done = true;
+        }
+
         static void Resume(Coroutine co)
         {
             try

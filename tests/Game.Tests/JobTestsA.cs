@@ -131,6 +131,12 @@ public class JobTestsA
     [Fact]
     public void NewGameCountsDownAndEndsWhenTheTimeIsOver()
     {
+        // Infinity switched off again while the difficulties still fold away: they come back.
+        Game.Load("MainMenu");
+        Game.Run("click Play", "wait 2", "click NewGame", "wait 2", "set Infinity true", "wait 0.5", "set Infinity false", "wait 3");
+        Assert.NotNull(Game.Find("Hard"));
+        Assert.Equal(100f, Game.Get<RectTransform>("Difficulty").sizeDelta.y);
+
         Game.NewGame("Easy");
         Assert.Equal("Levels", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Matches("^04:5[0-9]$", Game.Text("Timer"));
