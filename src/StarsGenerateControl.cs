@@ -238,6 +238,8 @@ public class StarsGenerateControl : MonoBehaviour
             var cache = Caches[0];
             StarsGenerateControl.selectGUID = cache.cacheGUID;
             StarsGenerateControl.selectFileCache = Path.GetFileName(cache.cacheFileNamePath);
+            inpGUID.value = 0;
+            currentIndex = 0;
 
             SetCount(cache.cacheData.Length);
             CreateOnCache(cache, starGenerate);

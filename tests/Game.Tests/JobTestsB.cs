@@ -248,6 +248,15 @@ public class JobTestsB
         Assert.Equal(37, StarsGenerate.currentStarSpawner.stars.Count);
         Assert.DoesNotContain(StarsGenerate.currentStarSpawner.stars, s => old.Any(o => ReferenceEquals(o, s)));
 
+        // The chosen last layout deleted, the panel rebuilt: Generate renews the layout shown.
+        Game.Run("click AddLayout", "click AddLayout");
+        Game.Run("set StarsLayout " + (Game.Get<Dropdown>("StarsLayout").options.Count - 1), "click DeleteLayout");
+        Game.Load("MainMenu");
+        Game.Run("click Options", "wait 2", "set StarsCount 20", "click Generate");
+        int shown = Game.Get<Dropdown>("StarsLayout").value;
+        Game.Run("set StarsLayout " + (shown == 0 ? 1 : 0), "set StarsLayout " + shown);
+        Assert.Equal("20 %", Game.Text("StarsInfo"));
+
         string home = Path.Combine(Path.GetTempPath(), "stars-" + Guid.NewGuid().ToString("N"));
         string cache = home + "/.config/unity3d/Play/GameCache";
         int selected;
