@@ -86,8 +86,8 @@ public class StarsGenerateControl : MonoBehaviour
         inpMaxSizeCount.value = starGenerate.stars.Count;
 
         // guidList and Caches are static, so files are loaded only on the first Start in the
-        // process. Later panels reuse the lists already in memory.
-        if (guidList == null)
+        // process, or again once every layout is deleted. Later panels reuse the lists in memory.
+        if (guidList == null || guidList.Count == 0)
         {
             guidList = new List<Dropdown.OptionData>();
             Caches = new List<Cache>();

@@ -257,6 +257,12 @@ public class JobTestsB
         Game.Run("set StarsLayout " + (shown == 0 ? 1 : 0), "set StarsLayout " + shown);
         Assert.Equal("20 %", Game.Text("StarsInfo"));
 
+        // Every layout deleted: the next panel starts with a new one.
+        while (Game.Get<Dropdown>("StarsLayout").options.Count > 0) Game.Run("click DeleteLayout");
+        Game.Load("MainMenu");
+        Game.Run("click Options", "wait 2");
+        Assert.Single(Game.Get<Dropdown>("StarsLayout").options);
+
         string home = Path.Combine(Path.GetTempPath(), "stars-" + Guid.NewGuid().ToString("N"));
         string cache = home + "/.config/unity3d/Play/GameCache";
         int selected;
