@@ -193,6 +193,8 @@ public class StarsGenerateControl : MonoBehaviour
         }
 
         UpdateListGUID();
+        inpGUID.value = currentIndex;
+        if (Caches.Count > 0) SelectGuidOfIndex(currentIndex);
     }
 
     void GenerateSpawn()

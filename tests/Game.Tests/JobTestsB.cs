@@ -291,6 +291,8 @@ public class JobTestsB
             Assert.Equal(guids[1], Layouts(before, out selected).Split(", ")[selected]);
             Assert.Contains("slider StarsCount = 12", before);
             Assert.Equal(guids[0], Layouts(second, out selected));
+            Assert.Equal(0, selected);
+            Assert.Contains("slider StarsCount = 37", second.Substring(second.LastIndexOf("scene MainMenu"))); // the layout left is shown
             Assert.Single(Directory.GetFiles(cache));
 
             // Third start: the layout left, with its 37 stars
