@@ -34,6 +34,7 @@ public class UIHint : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 	{
 		if (showing)
 			ShowHint(false);
+		showing = false;
 	}
 
 	/// <summary>
@@ -77,12 +78,12 @@ public class UIHint : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 		float X = mousePos.x - width / 2f;
 		float Y = mousePos.y;
 		if (X + width >= Screen.width)
-			X -= Screen.width - t.position.x;
+			X = Screen.width - width;
 		else if (X < 0)
 			X = 0;
 		//calculate Y position
 		if (Y >= Screen.height)
-			Y = t.position.y - t.sizeDelta.x;
+			Y = t.position.y - t.sizeDelta.y;
 		else if (Y < 0)
 			Y = 0;
 
