@@ -117,13 +117,12 @@ public class UIControl : MonoBehaviour {
 			}
 			else if (animateType == AnimateUIControlType.animTop)
 			{
-				// Top and bottom set x to minus startSize.y and y to zero, so the window opens
-				// vertically.
-				rect.localScale = Vector3.left * startSize.y;
+				// Top and bottom keep only the width, so the window opens vertically.
+				rect.localScale = new Vector3(startSize.x, 0, 0);
 			}
 			else if (animateType == AnimateUIControlType.animBottom)
 			{
-				rect.localScale = Vector3.left * startSize.y;
+				rect.localScale = new Vector3(startSize.x, 0, 0);
 			}
 			clr = startColor;
 			clr.a = 0;
