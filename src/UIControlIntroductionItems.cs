@@ -255,8 +255,9 @@ public class UIControlIntroductionItems : MonoBehaviour
 		catch
 		{
 			InternalFunction.ShowMessage("EXCEPTION: ERRO LOAD INTRODUCTION.", "EXCEPTION", MessBoxBttns.OK);
-			// Quit does not stop this method, so the language selection below still runs.
+			// Quit does not stop this method, so it returns before the language selection below.
 			Application.Quit();
+			return;
 		}
 		SelectInstructionLanguage();
 	}
