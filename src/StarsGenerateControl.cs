@@ -106,6 +106,7 @@ public class StarsGenerateControl : MonoBehaviour
                 foreach (var file in files)
                 {
                     var cache = ReadCache(file);
+                    if (cache == null) File.Delete(file);
                     AddNewGuid(cache);
                     i++;
                 }
@@ -270,7 +271,7 @@ public class StarsGenerateControl : MonoBehaviour
             try
             {
                 // The tag is skipped, not checked. Any read failure returns null, and Start then
-                // makes a fresh layout in its place.
+                // deletes the file and makes a fresh layout in its place.
                 file.ReadChars(Tag.Length);
                 count = file.ReadInt32();
                 var guid = file.ReadString();
