@@ -86,8 +86,8 @@ public class StarsGenerateControl : MonoBehaviour
         inpMaxSizeCount.value = starGenerate.stars.Count;
 
         // guidList and Caches are static, so files are loaded only on the first Start in the
-        // process. Later panels reuse the lists already in memory.
-        if (guidList == null)
+        // process, or again once every layout is deleted. Later panels reuse the lists in memory.
+        if (guidList == null || guidList.Count == 0)
         {
             guidList = new List<Dropdown.OptionData>();
             Caches = new List<Cache>();
@@ -106,6 +106,7 @@ public class StarsGenerateControl : MonoBehaviour
                 foreach (var file in files)
                 {
                     var cache = ReadCache(file);
+                    if (cache == null) File.Delete(file);
                     AddNewGuid(cache);
                     i++;
                 }
@@ -193,6 +194,8 @@ public class StarsGenerateControl : MonoBehaviour
         }
 
         UpdateListGUID();
+        inpGUID.value = currentIndex;
+        if (Caches.Count > 0) SelectGuidOfIndex(currentIndex);
     }
 
     void GenerateSpawn()
@@ -238,6 +241,8 @@ public class StarsGenerateControl : MonoBehaviour
             var cache = Caches[0];
             StarsGenerateControl.selectGUID = cache.cacheGUID;
             StarsGenerateControl.selectFileCache = Path.GetFileName(cache.cacheFileNamePath);
+            inpGUID.value = 0;
+            currentIndex = 0;
 
             SetCount(cache.cacheData.Length);
             CreateOnCache(cache, starGenerate);
@@ -266,7 +271,7 @@ public class StarsGenerateControl : MonoBehaviour
             try
             {
                 // The tag is skipped, not checked. Any read failure returns null, and Start then
-                // makes a fresh layout in its place.
+                // deletes the file and makes a fresh layout in its place.
                 file.ReadChars(Tag.Length);
                 count = file.ReadInt32();
                 var guid = file.ReadString();

@@ -117,13 +117,12 @@ public class UIControl : MonoBehaviour {
 			}
 			else if (animateType == AnimateUIControlType.animTop)
 			{
-				// Top and bottom set x to minus startSize.y and y to zero, so the window opens
-				// vertically.
-				rect.localScale = Vector3.left * startSize.y;
+				// Top and bottom keep only the width, so the window opens vertically.
+				rect.localScale = new Vector3(startSize.x, 0, 0);
 			}
 			else if (animateType == AnimateUIControlType.animBottom)
 			{
-				rect.localScale = Vector3.left * startSize.y;
+				rect.localScale = new Vector3(startSize.x, 0, 0);
 			}
 			clr = startColor;
 			clr.a = 0;
@@ -144,9 +143,9 @@ public class UIControl : MonoBehaviour {
 		{
 			rect.localScale = Vector3.Lerp(rect.localScale, startSize, Time.deltaTime * 10);
 
-			// Alpha grows 0.1 per frame, so the fade takes about ten frames whatever the frame
-			// rate.
-			clr.a += 0.1f;
+			// Alpha grows 0.1 per frame up to the designed alpha, so the fade takes at most ten
+			// frames whatever the frame rate.
+			clr.a = Mathf.Min(clr.a + 0.1f, startColor.a);
 			mainMenu.color = clr;
 		}
 		else if (Time.time > lastTime + showControlInTime && index < transform.childCount)

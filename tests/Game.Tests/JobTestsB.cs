@@ -249,6 +249,21 @@ public class JobTestsB
         Assert.Equal(37, StarsGenerate.currentStarSpawner.stars.Count);
         Assert.DoesNotContain(StarsGenerate.currentStarSpawner.stars, s => old.Any(o => ReferenceEquals(o, s)));
 
+        // The chosen last layout deleted, the panel rebuilt: Generate renews the layout shown.
+        Game.Run("click AddLayout", "click AddLayout");
+        Game.Run("set StarsLayout " + (Game.Get<Dropdown>("StarsLayout").options.Count - 1), "click DeleteLayout");
+        Game.Load("MainMenu");
+        Game.Run("click Options", "wait 2", "set StarsCount 20", "click Generate");
+        int shown = Game.Get<Dropdown>("StarsLayout").value;
+        Game.Run("set StarsLayout " + (shown == 0 ? 1 : 0), "set StarsLayout " + shown);
+        Assert.Equal("20 %", Game.Text("StarsInfo"));
+
+        // Every layout deleted: the next panel starts with a new one.
+        while (Game.Get<Dropdown>("StarsLayout").options.Count > 0) Game.Run("click DeleteLayout");
+        Game.Load("MainMenu");
+        Game.Run("click Options", "wait 2");
+        Assert.Single(Game.Get<Dropdown>("StarsLayout").options);
+
         string home = Path.Combine(Path.GetTempPath(), "stars-" + Guid.NewGuid().ToString("N"));
         string cache = home + "/.config/unity3d/Play/GameCache";
         int selected;
@@ -277,6 +292,8 @@ public class JobTestsB
             Assert.Equal(guids[1], Layouts(before, out selected).Split(", ")[selected]);
             Assert.Contains("slider StarsCount = 12", before);
             Assert.Equal(guids[0], Layouts(second, out selected));
+            Assert.Equal(0, selected);
+            Assert.Contains("slider StarsCount = 37", second.Substring(second.LastIndexOf("scene MainMenu"))); // the layout left is shown
             Assert.Single(Directory.GetFiles(cache));
 
             // Third start: the layout left, with its 37 stars
