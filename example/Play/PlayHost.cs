@@ -39,8 +39,12 @@ namespace Play
         public static void Frames(float seconds)
         {
             int count = Math.Max(1, (int)Math.Round(seconds / FrameStep));
-            for (int i = 0; i < count && !EngineHost.QuitRequested; i++)
+            // As in Unity, a quit asked for ends the frame under way: its Starts run first.
+            for (int i = 0; i < count; i++)
+            {
                 EngineHost.Step(FrameStep);
+                if (EngineHost.QuitRequested) break;
+            }
         }
 
         /// <summary>

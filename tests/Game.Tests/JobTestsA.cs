@@ -160,10 +160,10 @@ public class JobTestsA
         // Hard gives 60 s; the craft is kept alive meanwhile so that the time, not the health, ends the round.
         Game.NewGame("Hard");
         Assert.Matches("^00:5[0-9]$", Game.Text("Timer"));
-        for (int i = 0; i < 60 && !Variable.scoreMode; i++)
+        for (int i = 0; i < 600 && !Variable.scoreMode; i++)
         {
             PlayerScores.mainPlayerScores.healthPoint = 100;
-            Game.Run("wait 1");
+            Game.Run("wait 0.1");
         }
         Game.Run("wait 1.5"); // the score window opens
         Assert.True(Variable.scoreMode);

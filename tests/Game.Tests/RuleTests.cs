@@ -167,5 +167,6 @@ public class RuleTests
 
         Assert.Contains("[EXCEPTION] EXCEPTION: ERRO LOAD INTRODUCTION.", output);
         Assert.DoesNotContain("scene MainMenu", output);
+        Assert.DoesNotContain("XmlException", output); // the frame under way loads the scores that the quit saves
     }
 }
