@@ -194,8 +194,10 @@ public class StarsGenerateControl : MonoBehaviour
         }
 
         UpdateListGUID();
-        inpGUID.value = currentIndex;
-        if (Caches.Count > 0) SelectGuidOfIndex(currentIndex);
+        // The dropdown follows the new current layout; a change of value shows it through the
+        // listener, so only an unchanged value shows it here.
+        if (inpGUID.value != currentIndex) inpGUID.value = currentIndex;
+        else if (Caches.Count > 0) SelectGuidOfIndex(currentIndex);
     }
 
     void GenerateSpawn()

@@ -49,7 +49,6 @@ namespace SyteTix.GARLALOR
                 // The appended '|' marks the end of the line, so the value built on this line gets
                 // stored.
                 var forString = _string + "|"; //Add end tags.
-                bool end = false;
                 bool results = false;
                 string stringTag = string.Empty;
                 foreach (var fChar in forString)
@@ -57,7 +56,7 @@ namespace SyteTix.GARLALOR
 
                     // '!' stops parsing this line. A value begun before it is dropped, because the
                     // closing '|' is never reached.
-                    if (end || fChar == '!') break;
+                    if (fChar == '!') break;
 
                     // A '#' closes the previous tag and stores it with the values gathered since.
                     if (fChar == '#')
@@ -95,21 +94,6 @@ namespace SyteTix.GARLALOR
                             if (forString.Length != 1 && fChar == '|')
                             {
                                 listStrings.Add(stringTag);
-
-                                // The last tag has no following '#' to close it, so it is stored
-                                // when the last line itself (not an earlier line of the same text) is reached.
-                                if (!end && ReferenceEquals(fileString[fileString.Length - 1], _string))
-                                {
-                                    end = true; //Last Line
-                                    canTag = 0;
-                                    if (!string.IsNullOrEmpty(fTag))
-                                    {
-                                        var lastData = new GARLALORData { tag = fTag, Strings = listStrings.ToArray() };
-                                        listStrings.Clear();
-                                        fTag = string.Empty;
-                                        data.Add(lastData);
-                                    }
-                                }
                             }
                             else stringTag += fChar;
                             continue;
@@ -117,7 +101,8 @@ namespace SyteTix.GARLALOR
                 }
             }
 
-            // A file that ends on a blank, comment or tag-only line stores its last tag here.
+            // The last tag has no following '#' to close it, so it is stored after the last line,
+            // whatever that line holds.
             if (!string.IsNullOrEmpty(fTag))
                 data.Add(new GARLALORData { tag = fTag, Strings = listStrings.ToArray() });
         }
